@@ -1,0 +1,78 @@
+using SealManamer.Helper;
+using SqliteData;
+using SqliteData.Model;
+using System;
+
+namespace SealManamer.DBServer
+{
+    public class DBServer_Login
+    {
+        /// <summary>
+        /// 获取Login数据
+        /// </summary>
+        /// <returns></returns>
+        public static SealUserModel GetLoginInfo()
+        {
+            try
+            {
+                SealDataAccess dataAccess = new SealDataAccess();
+                SealUserModel user = dataAccess.GetUser();
+                return user;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Log(ex);
+                return null;
+            }
+        }
+
+        public static bool Login(SealUserModel um)
+        {
+            try
+            {
+                SealDataAccess dataAccess = new SealDataAccess();
+
+                SealUserModel info = dataAccess.GetUser();
+                if (info.UserPwd == um.UserPwd)
+                    return true;
+                else
+                    return false;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Log(ex);
+                return false;
+            }
+        }
+
+        public static bool Update(SealUserModel user)
+        {
+            try
+            {
+                SealDataAccess dataAccess = new SealDataAccess();
+                dataAccess.AddUser(user);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Log(ex);
+                return false;
+            }
+        }
+
+        public static bool Regist(SealUserModel u)
+        {
+            try
+            {
+                SealDataAccess dataAccess = new SealDataAccess();
+                dataAccess.AddUser(u);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Log(ex);
+                return false;
+            }
+        }
+    }
+}
