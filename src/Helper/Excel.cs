@@ -30,7 +30,7 @@ namespace SealManamer.Helper
             // makes CreateSheet throw.
             foreach (string name in SheetNames)
             {
-                HSSFSheet ws1 = Workbook.CreateSheet(name);
+                HSSFSheet ws1 = (HSSFSheet)Workbook.CreateSheet(name);
             }
         }
 
@@ -67,9 +67,9 @@ namespace SealManamer.Helper
         /// </summary>
         public void Write(int row, int cell, string content)
         {
-            HSSFSheet sheet = Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
+            HSSFSheet sheet = (HSSFSheet)Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
             
-            HSSFRow ph = sheet.GetRow(row);
+            HSSFRow ph = (HSSFRow)sheet.GetRow(row);
             if (ph == null)
             {
                 sheet.CreateRow(row).CreateCell(cell).SetCellValue(content);
@@ -84,9 +84,9 @@ namespace SealManamer.Helper
 
         public void Write(int row, int cell, int height ,string content)
         {
-            HSSFSheet sheet = Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
+            HSSFSheet sheet = (HSSFSheet)Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
 
-            HSSFRow ph = sheet.GetRow(row);
+            HSSFRow ph = (HSSFRow)sheet.GetRow(row);
             if (ph == null)
             {
                 sheet.CreateRow(row).CreateCell(cell).SetCellValue(content);
@@ -108,33 +108,33 @@ namespace SealManamer.Helper
         /// </summary>
         public void Write(int row, int cell, string content,string name)
         {
-            HSSFSheet sheet = Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
-            HSSFRow ph = sheet.GetRow(row);
+            HSSFSheet sheet = (HSSFSheet)Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
+            HSSFRow ph = (HSSFRow)sheet.GetRow(row);
 
             HSSFCell excel_cel;
             // A new row gets 64pt and an existing row 44pt, so the height depends on whether the
             // row existed before this call.
             if (ph == null)
             {
-                excel_cel = sheet.CreateRow(row).CreateCell(cell);
+                excel_cel = (HSSFCell)sheet.CreateRow(row).CreateCell(cell);
                 excel_cel.SetCellValue(content);
                 sheet.GetRow(row).HeightInPoints = 64.0f;
             }
             else
             {
-                excel_cel = sheet.GetRow(row).CreateCell(cell);
+                excel_cel = (HSSFCell)sheet.GetRow(row).CreateCell(cell);
                 excel_cel.SetCellValue(content);
                 sheet.GetRow(row).HeightInPoints = 44.0f;
             }
             
             
 
-            HSSFCellStyle cellStyle = Workbook.CreateCellStyle();
+            HSSFCellStyle cellStyle = (HSSFCellStyle)Workbook.CreateCellStyle();
             HSSFFont font = (HSSFFont)Workbook.CreateFont();
             if (name == "name1")
             {
                 font.FontHeightInPoints = 12;
-                font.Color = NPOI.HSSF.Util.HSSFColor.BLUE.index;
+                font.Color = NPOI.HSSF.Util.HSSFColor.Blue.Index;
                 font.FontName = "黑体";
                 // Widths are in 1/256 of a character, so 640 is 2.5 characters and 5120 is 20.
                 sheet.SetColumnWidth(cell, 640);
@@ -142,14 +142,14 @@ namespace SealManamer.Helper
             if (name == "name2")
             {
                 font.FontHeightInPoints = 12;
-                font.Color =NPOI.HSSF.Util.HSSFColor.BLACK.index;
+                font.Color =NPOI.HSSF.Util.HSSFColor.Black.Index;
                 font.FontName = "黑体";
                 sheet.SetColumnWidth(cell, 5120);
             }
             if (name == "info")
             {
                 font.FontHeightInPoints = 11;
-                font.Color = NPOI.HSSF.Util.HSSFColor.BLACK.index;
+                font.Color = NPOI.HSSF.Util.HSSFColor.Black.Index;
                 font.FontName = "黑体";
                 sheet.SetColumnWidth(cell, 5400);
             }
@@ -157,23 +157,23 @@ namespace SealManamer.Helper
             if (name == "infoLong")
             {
                 font.FontHeightInPoints = 11;
-                font.Color = NPOI.HSSF.Util.HSSFColor.BLACK.index;
+                font.Color = NPOI.HSSF.Util.HSSFColor.Black.Index;
                 font.FontName = "黑体";
                 sheet.SetColumnWidth(cell, 27000);
             }
-            cellStyle.Alignment = HSSFCellStyle.ALIGN_CENTER;
-            cellStyle.VerticalAlignment = HSSFCellStyle.VERTICAL_CENTER;
+            cellStyle.Alignment = HorizontalAlignment.Center;
+            cellStyle.VerticalAlignment = VerticalAlignment.Center;
             cellStyle.SetFont(font);
             excel_cel.CellStyle = cellStyle;
         }
 
         /// <summary>
-        /// Write and the image helpers follow ActiveSheetIndex, which selecting a tab does not
-        /// move.
+        /// Makes the sheet active, so that Write and the image helpers, which follow
+        /// ActiveSheetIndex, go to it.
         /// </summary>
         public void SetActiveSheet(int index)
         {
-            Workbook.SetSelectedTab(index);
+            Workbook.SetActiveSheet(index);
         }
 
         private void WriteToFile()
@@ -223,12 +223,12 @@ namespace SealManamer.Helper
             }
             public void InsertIntoPicture(byte[] image, Point startRowCol, Point endRowCol)
             {
-                HSSFSheet sheet = Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
+                HSSFSheet sheet = (HSSFSheet)Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
                 InsertPicture(sheet, image, startRowCol, endRowCol);
             }
             public void InsertIntoPicture(string sheetname, byte[] image, Point startRowCol, Point endRowCol)
             {
-                HSSFSheet sheet = Workbook.GetSheet(sheetname);
+                HSSFSheet sheet = (HSSFSheet)Workbook.GetSheet(sheetname);
                 InsertPicture(sheet, image, startRowCol, endRowCol);
             }
             private void InsertPicture(HSSFSheet Sheet, byte[] image, Point startRowCol, Point endRowCol)
@@ -240,7 +240,7 @@ namespace SealManamer.Helper
                 HSSFPatriarch patriarch = null;
                 if (!patriarchs.Keys.Contains(sheetname))
                 {
-                    patriarch = Sheet.CreateDrawingPatriarch();
+                    patriarch = (HSSFPatriarch)Sheet.CreateDrawingPatriarch();
                     patriarchs.Add(sheetname, patriarch);
                 }
                 patriarch = patriarchs[sheetname];

@@ -12,7 +12,6 @@ using NPOI.HSSF.UserModel;
 using System.Reflection;
 using System.IO;
 using SealManamer;
-using DataAcc.BASE;
 using System.Configuration;
 using SqliteData.Model;
 using ThoughtWorks.QRCode.Codec;

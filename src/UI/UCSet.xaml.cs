@@ -9,7 +9,6 @@ using System.Resources;
 using SqliteData.Model;
 using System.Configuration;
 using System.Net.NetworkInformation;
-using SealManamer.UserCtrl;
 
 namespace SealManamer.UI
 {

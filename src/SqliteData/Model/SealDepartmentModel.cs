@@ -1,0 +1,7 @@
+namespace SqliteData.Model
+{
+    public class SealDepartmentModel
+    {
+        public string DepartmentName { get; set; }
+    }
+}
