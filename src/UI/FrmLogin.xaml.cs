@@ -95,7 +95,7 @@ namespace SealManamer.UI
         {
             if (e.Key == Key.Return)
             {
-                 
+                FButtonLogin_Click(sender, e);
             }
         }
 

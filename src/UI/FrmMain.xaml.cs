@@ -55,6 +55,7 @@ namespace SealManamer.UI
             {
                 ucquery = null;
                 ucquery = new UCQuery();
+                UCRegist.isChangedFileds = false;
             }
             borderContent.Child = ucquery;
         }

@@ -223,18 +223,20 @@ namespace SealManamer.UI
             // Runs on a thread-pool thread through BeginInvoke, so it must not touch controls. It
             // reads the filters in spm, which are those of the last query run, not the current
             // control values.
-            int totalCount = DBServer_Query.GetExportList(spm).Length;
+            SealNotePagingDataModel[] records = DBServer_Query.GetExportList(spm);
+            int totalCount = records.Length;
             int exportNum = 1000;
             string p = "";
-            // Splits the export into files of 1000 rows: with 2500 records, exportCount is 2 and
-            // lastCount is 500, giving files _date_0 and _date_1 in the loop and _date_2 after it.
+            // Splits the export into files of 1000 rows, file i holding rows i*1000 to i*1000+999:
+            // with 2500 records, exportCount is 2 and lastCount is 500, giving files _date_0 and
+            // _date_1 in the loop and _date_2 with the last 500 after it. With 2000 none follows.
             int exportCount = totalCount / exportNum;
             int lastCount = totalCount % exportNum;
             for (int i = 0; i < exportCount; i++)
             {
                 reports = null;
                 p = Path.GetDirectoryName(path) + "\\_" + dateName + "_" + i + ".xls";
-                reports = DBServer_Query.GetExportList(spm).ToList();
+                reports = records.Skip(i * exportNum).Take(exportNum).ToList();
                 ExportTableExcel(p, reports, excelTime);
             }
             // Under 1000 records, the single file goes to the path picked in the dialog.
@@ -246,8 +248,11 @@ namespace SealManamer.UI
             {
                 p = Path.GetDirectoryName(path) + "\\_" + dateName + "_" + exportCount + ".xls";
             }
-            reports = DBServer_Query.GetExportList(spm).ToList();
-            ExportTableExcel(p, reports, excelTime);
+            if (exportCount == 0 || lastCount > 0)
+            {
+                reports = records.Skip(exportCount * exportNum).ToList();
+                ExportTableExcel(p, reports, excelTime);
+            }
             // Returns to the UI thread, because waitRing and the message box belong to the
             // dispatcher thread.
             this.Dispatcher.Invoke(new UploadDelegate(Upload));

@@ -89,8 +89,8 @@ namespace SealManamer.UI
         List<string> listOperator = new List<string>();
 
         /// <summary>
-        /// Static and set to true only when a typed value is added to a dictionary; this class
-        /// never sets it back to false.
+        /// Static and set to true only when a typed value is added to a dictionary; FrmMain sets
+        /// it back to false once it has rebuilt the query page.
         /// </summary>
         public static Boolean isChangedFileds = false;//判断是否进行过下拉框值得修改
 

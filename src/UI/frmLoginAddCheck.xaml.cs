@@ -10,7 +10,10 @@ namespace SealManamer.UI
 {
     public partial class FrmLoginAddCheck : Window
     {
-        public static string corpName = "";
+        /// <summary>
+        /// The same value as FrmLogin.corpName, which the main window, the settings page and the export read.
+        /// </summary>
+        public static string corpName { get { return FrmLogin.corpName; } set { FrmLogin.corpName = value; } }
 
         #region  构造函数
         public FrmLoginAddCheck()
