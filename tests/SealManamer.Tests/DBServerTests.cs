@@ -55,6 +55,8 @@ namespace SealManamer.Tests
             Assert.Null(DBServer_Login.GetLoginInfo());
             Assert.True(SealDataAccess.isInit);
             Assert.True(System.IO.File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Seal.db")));
+            // No user yet: the login fails, and LogHelper stays silent while isInit is true.
+            Assert.False(DBServer_Login.Login(new SealUserModel() { UserName = "某某公司", UserPwd = Hash("123") }));
 
             SealDataAccess.isInit = false;
             Assert.Null(DBServer_Login.GetLoginInfo());
