@@ -59,9 +59,10 @@ namespace SqliteData
                     CharacterSet = "utf8mb4"
                 }.ConnectionString;
             }
+            List<string> existing = Existing();
             foreach (DataBaseName name in tables.Keys)
             {
-                if (!Exists(name))
+                if (!existing.Contains(name.ToString()))
                 {
                     Create(name);
                     isInit = true;
@@ -70,14 +71,17 @@ namespace SqliteData
         }
 
         #region 连接
-        private bool Exists(DataBaseName name)
+        /// <summary>
+        /// The names of the databases that are already there.
+        /// </summary>
+        private List<string> Existing()
         {
             if (!remote)
-                return File.Exists(SqlitePath(name));
+                return tables.Keys.Where(n => File.Exists(SqlitePath(n))).Select(n => n.ToString()).ToList();
             using (MySqlConnection conn = new MySqlConnection(server))
             {
                 conn.Open();
-                return Query(conn, "SELECT SCHEMA_NAME FROM information_schema.SCHEMATA WHERE SCHEMA_NAME = @p0", r => r.GetString(0), name.ToString()).Count > 0;
+                return Query(conn, "SELECT SCHEMA_NAME FROM information_schema.SCHEMATA", r => r.GetString(0));
             }
         }
 
