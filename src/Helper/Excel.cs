@@ -178,7 +178,7 @@ namespace SealManamer.Helper
 
         private void WriteToFile()
         {
-            FileStream fs = new FileStream(fileName, FileMode.Open);
+            FileStream fs = new FileStream(fileName, FileMode.Create);
             Workbook.Write(fs);
             fs.Close();
         }
@@ -253,7 +253,7 @@ namespace SealManamer.Helper
 
             private void WriteToFile()
             {
-                FileStream fs = new FileStream(fileName, FileMode.Open);
+                FileStream fs = new FileStream(fileName, FileMode.Create);
                 Workbook.Write(fs);
                 fs.Close();
             }

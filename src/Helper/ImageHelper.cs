@@ -24,10 +24,9 @@ namespace SealManamer.Helper
         public static Bitmap ToImage(byte[] data)
         {
             if (data == null) return null;
-            using (MemoryStream ms = new MemoryStream(data))
-            {
-                return new Bitmap(ms);
-            }
+            // GDI+ reads the stream for as long as the bitmap lives, so it is not disposed here.
+            MemoryStream ms = new MemoryStream(data);
+            return new Bitmap(ms);
         }
         /// <summary>
         /// 对象转换为字节流
@@ -137,8 +136,8 @@ namespace SealManamer.Helper
         {
             if (!File.Exists(path)) throw new FileNotFoundException("文件不存在", path);
             byte[] data = File.ReadAllBytes(path);
-            using (MemoryStream stream = new MemoryStream(data))
-                return new Bitmap(stream);
+            MemoryStream stream = new MemoryStream(data);
+            return new Bitmap(stream);
         }
 
         /// <summary>
@@ -280,6 +279,7 @@ namespace SealManamer.Helper
             if (bmp == null) return null;
             MemoryStream ms = new MemoryStream();
             bmp.Save(ms, ImageFormat.Png);
+            ms.Seek(0, SeekOrigin.Begin);
 
             BitmapImage image = new BitmapImage();
             image.BeginInit();
@@ -333,6 +333,7 @@ namespace SealManamer.Helper
             if (xamlImage == null || xamlImage.StreamSource == null) return null;
             using (MemoryStream stream = new MemoryStream())
             {
+                xamlImage.StreamSource.Seek(0, SeekOrigin.Begin);
                 xamlImage.StreamSource.CopyTo(stream);
                 xamlImage.StreamSource.Flush();
                 if (stream.CanSeek) stream.Seek(0, SeekOrigin.Begin);
@@ -351,14 +352,16 @@ namespace SealManamer.Helper
                 {
                     //设置当前位置  
                     smarket.Position = 0;
-                    using (BinaryReader br = new BinaryReader(smarket))
+                    using (BinaryReader br = new BinaryReader(smarket, System.Text.Encoding.UTF8, true))
                     {
                         byteArray = br.ReadBytes((int)smarket.Length);
                     }
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                LogHelper.Log(ex);
+            }
 
             return byteArray;
         }
@@ -381,15 +384,15 @@ namespace SealManamer.Helper
         public static Bitmap XaToBitmap(BitmapImage xamlImage)
         {
             if (xamlImage == null || xamlImage.StreamSource == null) return null;
-            using (MemoryStream stream = new MemoryStream())
-            {
-                xamlImage.StreamSource.CopyTo(stream);
-                xamlImage.StreamSource.Flush();
-                if (stream.CanSeek) stream.Seek(0, SeekOrigin.Begin);
-                Bitmap bmp = new Bitmap(stream);
-                bmp.SetResolution((float)xamlImage.DpiX, (float)xamlImage.DpiY);
-                return bmp;
-            }
+            // The bitmap keeps reading this stream, so it stays open.
+            MemoryStream stream = new MemoryStream();
+            xamlImage.StreamSource.Seek(0, SeekOrigin.Begin);
+            xamlImage.StreamSource.CopyTo(stream);
+            xamlImage.StreamSource.Flush();
+            if (stream.CanSeek) stream.Seek(0, SeekOrigin.Begin);
+            Bitmap bmp = new Bitmap(stream);
+            bmp.SetResolution((float)xamlImage.DpiX, (float)xamlImage.DpiY);
+            return bmp;
         }
 
         /// <summary>
@@ -426,7 +429,7 @@ namespace SealManamer.Helper
             //增加二维码边距
             int padding1 = 2;
             int padding2 = 2;
-            Bitmap tb = new Bitmap(src.Width + padding1, src.Height + padding2);
+            Bitmap tb = new Bitmap(src.Width + padding1 * 2, src.Height + padding2 * 2);
             using (Graphics g = Graphics.FromImage(tb))
             {
                 g.Clear(System.Drawing.Color.White);
@@ -502,15 +505,14 @@ namespace SealManamer.Helper
             System.Drawing.Imaging.Encoder myEncoder = null;
             EncoderParameter myEncoderParameter = null;
             EncoderParameters myEncoderParameters = null;
-            dpiLevel = 20;
 
             try
             {
-                jpgInfo = GetImageCoderInfo("image/bmp");
+                jpgInfo = GetImageCoderInfo("image/jpeg");
 
                 myEncoder = System.Drawing.Imaging.Encoder.Quality;
                 myEncoderParameters = new EncoderParameters(1);
-                myEncoderParameter = new EncoderParameter(myEncoder, (byte)dpiLevel);
+                myEncoderParameter = new EncoderParameter(myEncoder, dpiLevel);
 
                 myEncoderParameters.Param[0] = myEncoderParameter;
 
@@ -534,7 +536,6 @@ namespace SealManamer.Helper
             System.Drawing.Imaging.Encoder myEncoder = null;
             EncoderParameter myEncoderParameter = null;
             EncoderParameters myEncoderParameters = null;
-            dpiLevel = 50;
 
             try
             {
@@ -549,7 +550,7 @@ namespace SealManamer.Helper
                 MemoryStream ms = new MemoryStream();
                 bitmap.Save(ms, jpgInfo, myEncoderParameters);
 
-                return ms.GetBuffer();
+                return ms.ToArray();
             }
             catch (Exception ex)
             {

@@ -41,5 +41,32 @@ namespace SealManamer.Tests
                 Assert.True(caption);
             }
         }
+
+        [Fact]
+        public void CompressBitmapIsJpegAtTheLevelAsked()
+        {
+            System.Random random = new System.Random(1);
+            using (Bitmap source = new Bitmap(64, 64))
+            {
+                for (int y = 0; y < 64; y++)
+                    for (int x = 0; x < 64; x++)
+                        source.SetPixel(x, y, Color.FromArgb(random.Next(256), random.Next(256), random.Next(256)));
+                using (Bitmap low = ImageHelper.Change_CompressBitmap(source, 5))
+                using (Bitmap high = ImageHelper.Change_CompressBitmap(source, 100))
+                {
+                    Assert.Equal(System.Drawing.Imaging.ImageFormat.Jpeg, low.RawFormat);
+                    Assert.True(Distance(source, low) > Distance(source, high));
+                }
+            }
+        }
+
+        private static long Distance(Bitmap a, Bitmap b)
+        {
+            long sum = 0;
+            for (int y = 0; y < a.Height; y++)
+                for (int x = 0; x < a.Width; x++)
+                    sum += System.Math.Abs(a.GetPixel(x, y).R - b.GetPixel(x, y).R);
+            return sum;
+        }
     }
 }
