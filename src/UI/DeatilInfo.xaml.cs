@@ -87,6 +87,7 @@ namespace SealManamer.UI
             catch (Exception ex)
             {
                 Helper.LogHelper.Log(ex);
+                MessageBox.Show("文件打开失败，请重试！", "系统提示", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 

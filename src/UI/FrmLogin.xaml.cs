@@ -27,13 +27,11 @@ namespace SealManamer.UI
             #region 初始化路径，方便后续调用
             if (Directory.Exists(LogHelper.tmpPath))
                 Directory.Delete(LogHelper.tmpPath, true);
-            else
-                Directory.CreateDirectory(LogHelper.tmpPath);
+            Directory.CreateDirectory(LogHelper.tmpPath);
 
             if (Directory.Exists(LogHelper.tmpSpacePath))
                 Directory.Delete(LogHelper.tmpSpacePath, true);
-            else
-                Directory.CreateDirectory(LogHelper.tmpSpacePath);
+            Directory.CreateDirectory(LogHelper.tmpSpacePath);
             #endregion
 
             #region 初始化登录信息
@@ -206,13 +204,14 @@ namespace SealManamer.UI
             catch (Exception err)
             {
                 LogHelper.Log(err);
+                MessageBox.Show("单位信息注册失败，请重试！", "系统提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
             }
             #endregion
 
             sealModel.UserName = txtCorpName.Text.Trim();
 
-            isSaveInfo = DBServer_Login.Regist(sealModel);
+            isSaveInfo = isSaveInfo && DBServer_Login.Regist(sealModel);
 
 
             if (isSaveInfo)
@@ -250,7 +249,7 @@ namespace SealManamer.UI
                     {
                         SoftdogHelper.InitSoftDog();
                         SoftDogModel dogModel = SoftdogHelper.GetSoftDogData();
-                        if (dogModel.CorpName.Equals(provider.GetHashString(provider.GetHashString(txtUserName.Text))))
+                        if (dogModel.CorpName.Equals(provider.GetHashString(provider.GetHashString(txtUserName.Text.Trim()))))
                         {                            
                             if (!provider.GetHashString(provider.GetHashString(pbxPasswordLogin.Password.Trim())).Equals(loginmodel.UserPwd))
                             {

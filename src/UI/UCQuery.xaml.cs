@@ -22,7 +22,7 @@ namespace SealManamer.UI
     /// </summary>
     public partial class UCQuery : UserControl
     {
-        private delegate void UploadDelegate();
+        private delegate void UploadDelegate(bool isSuccess);
         public UCQuery()
         {
             InitializeComponent();
@@ -151,12 +151,12 @@ namespace SealManamer.UI
             spm.SealType = SealContentCbx.Text;
             spm.SignReason = txtSignReason.Text.Trim();
             spm.SignTimeBeginDate = dpSealTimeFrom.SelectedDate;
-            // Moves the end to 23:59:59 of the chosen day so that records from that day match. A
-            // date must be picked, or .Value throws.
-            spm.SignTimeEndDate =DateTime.Parse(dpSealTimeTo.SelectedDate.Value.ToString("yyyy-MM-dd 23:59:59"));
+            // Moves the end to 23:59:59 of the chosen day so that records from that day match. No
+            // date picked leaves the end open.
+            spm.SignTimeEndDate = dpSealTimeTo.SelectedDate.HasValue ? DateTime.Parse(dpSealTimeTo.SelectedDate.Value.ToString("yyyy-MM-dd 23:59:59")) : (DateTime?)null;
             SealNotePagingDataModel[] rules = DBServer_Query.GetNoteList(spm);
-            // When nothing matches, the grid is left unchanged and keeps the rows it already
-            // shows.
+            // A page past the end goes back to the last page that has rows; when nothing matches,
+            // the grid is emptied.
             if (rules != null && rules.Length != 0)
             {
                 listShow.Clear();
@@ -175,6 +175,17 @@ namespace SealManamer.UI
                     show.SignReason = item.SignReason;
                     listShow.Add(show);
                 }
+                gridAlarm.ItemsSource = null;
+                gridAlarm.ItemsSource = listShow;
+            }
+            else if (rules != null && currentPage > 1)
+            {
+                currentPage -= 1;
+                DoChangePage();
+            }
+            else if (rules != null)
+            {
+                listShow.Clear();
                 gridAlarm.ItemsSource = null;
                 gridAlarm.ItemsSource = listShow;
             }
@@ -200,7 +211,7 @@ namespace SealManamer.UI
                 // Built here on the UI thread, because ShowLoading runs on a worker thread and
                 // cannot read the date pickers. Both dates must be set, or .Value throws and the
                 // catch below reports it.
-                excelTime = dpSealTimeFrom.SelectedDate.Value.ToString("yyyy-MM-dd") + "至" + dpSealTimeTo.SelectedDate.Value.AddDays(1).ToString("yyyy-MM-dd");
+                excelTime = dpSealTimeFrom.SelectedDate.Value.ToString("yyyy-MM-dd") + "至" + dpSealTimeTo.SelectedDate.Value.ToString("yyyy-MM-dd");
                 if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     waitRing.Visibility = System.Windows.Visibility.Visible;
@@ -224,6 +235,7 @@ namespace SealManamer.UI
             // reads the filters in spm, which are those of the last query run, not the current
             // control values.
             SealNotePagingDataModel[] records = DBServer_Query.GetExportList(spm);
+            bool isSuccess = true;
             int totalCount = records.Length;
             int exportNum = 1000;
             string p = "";
@@ -237,7 +249,7 @@ namespace SealManamer.UI
                 reports = null;
                 p = Path.GetDirectoryName(path) + "\\_" + dateName + "_" + i + ".xls";
                 reports = records.Skip(i * exportNum).Take(exportNum).ToList();
-                ExportTableExcel(p, reports, excelTime);
+                isSuccess = ExportTableExcel(p, reports, excelTime) && isSuccess;
             }
             // Under 1000 records, the single file goes to the path picked in the dialog.
             if (exportCount == 0)
@@ -251,32 +263,35 @@ namespace SealManamer.UI
             if (exportCount == 0 || lastCount > 0)
             {
                 reports = records.Skip(exportCount * exportNum).ToList();
-                ExportTableExcel(p, reports, excelTime);
+                isSuccess = ExportTableExcel(p, reports, excelTime) && isSuccess;
             }
             // Returns to the UI thread, because waitRing and the message box belong to the
             // dispatcher thread.
-            this.Dispatcher.Invoke(new UploadDelegate(Upload));
+            this.Dispatcher.Invoke(new UploadDelegate(Upload), isSuccess);
         }
-        private void Upload()
+        private void Upload(bool isSuccess)
         {
             try
             {
                 waitRing.Visibility = System.Windows.Visibility.Collapsed;
-                MessageBox.Show("导出成功！", "系统提示", MessageBoxButton.OK, MessageBoxImage.Information);
+                if (isSuccess)
+                    MessageBox.Show("导出成功！", "系统提示", MessageBoxButton.OK, MessageBoxImage.Information);
+                else
+                    MessageBox.Show("导出失败！", "系统提示", MessageBoxButton.OK, MessageBoxImage.Information);
             }
             catch
             { }
             
         }
-        public void ExportTableExcel(string objPath, List<SealNotePagingDataModel> listSignetUsed, string time)
+        public bool ExportTableExcel(string objPath, List<SealNotePagingDataModel> listSignetUsed, string time)
         {
+            Microsoft.Office.Interop.Excel.Application xlapp = null;
             try
             {
                 string strSourcePath =Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Temlete\\SignetUsed.db");
                 // Copies the template over the target, replacing any existing file, so each export
                 // starts from a clean layout.
                 File.Copy(strSourcePath, objPath, true);
-                Microsoft.Office.Interop.Excel.Application xlapp;
                 Microsoft.Office.Interop.Excel.Workbook xlwbook;
                 Microsoft.Office.Interop.Excel.Worksheet xlsheet;
                 object missing = System.Reflection.Missing.Value;
@@ -314,13 +329,20 @@ namespace SealManamer.UI
                 xlwbook.Save();
                 xlwbook.Close(missing, missing, missing);
                 xlapp.Workbooks.Close();
-                xlapp.Quit();
+                return true;
             }
             catch (Exception e)
             {
-                // Errors are logged and not rethrown, so the caller carries on with the next file
-                // and still reports success.
+                // Errors are logged and not rethrown; the caller carries on with the next file and
+                // reports the failure at the end.
                 LogHelper.Log(e);
+                return false;
+            }
+            finally
+            {
+                // Excel is quit whether or not the file was written, so no Excel process is left.
+                if (xlapp != null)
+                    xlapp.Quit();
             }
 
         }

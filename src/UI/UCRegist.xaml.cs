@@ -264,8 +264,7 @@ namespace SealManamer.UI
             List<SealFileModel> listFiles = new List<SealFileModel>();
             foreach (SealFileDoc item in list)
             {
-                // A document that can no longer be read is dropped silently, and the note is saved
-                // without it.
+                // A document that can no longer be read stops the save, so no note is saved without it.
                 try
                 {
                     SealFileModel fileData = new SealFileModel();
@@ -280,22 +279,35 @@ namespace SealManamer.UI
                     fileData.SetFileContent(new SealFileDataModel() { FileId = fileData.FileId, FileData = System.IO.File.ReadAllBytes(item.FileName) });
                     listFiles.Add(fileData);
                 }
-                catch { }
+                catch (Exception ee)
+                {
+                    MessageBox.Show("文档读取失败，请重新上传：" + item.FileName, "系统提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                    LogHelper.Log(ee);
+                    return;
+                }
             }
-            // Unlike the document loop, this loop has no try. An unreadable photo path throws out
-            // of the handler before InsertNote, so nothing is saved.
+            // Likewise an unreadable photo stops the save before InsertNote.
             foreach (string path in bmpPath)
             {
-                SealFileModel fileData = new SealFileModel();
-                fileData.FileId = ObjectId.NewId().ToString();
-                fileData.FileName = path.Substring((path.LastIndexOf('\\') + 1));
-                fileData.FileSize = System.IO.File.ReadAllBytes(path).Length;
-                fileData.FileSuffix = path.Substring(path.LastIndexOf('.'));
-                fileData.FileType = "2";
-                fileData.NoteId = noteModel.NoteId;
-                fileData.CreateTime = DateTime.Now.ToString("s");
-                fileData.SetFileContent(new SealFileDataModel() { FileId = fileData.FileId, FileData = System.IO.File.ReadAllBytes(path) });
-                listFiles.Add(fileData);
+                try
+                {
+                    SealFileModel fileData = new SealFileModel();
+                    fileData.FileId = ObjectId.NewId().ToString();
+                    fileData.FileName = path.Substring((path.LastIndexOf('\\') + 1));
+                    fileData.FileSize = System.IO.File.ReadAllBytes(path).Length;
+                    fileData.FileSuffix = System.IO.Path.GetExtension(path);
+                    fileData.FileType = "2";
+                    fileData.NoteId = noteModel.NoteId;
+                    fileData.CreateTime = DateTime.Now.ToString("s");
+                    fileData.SetFileContent(new SealFileDataModel() { FileId = fileData.FileId, FileData = System.IO.File.ReadAllBytes(path) });
+                    listFiles.Add(fileData);
+                }
+                catch (Exception ee)
+                {
+                    MessageBox.Show("照片读取失败，请重新上传：" + path, "系统提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                    LogHelper.Log(ee);
+                    return;
+                }
             }
             noteModel.SetSealFiles(listFiles.ToArray());
             if (DBServer_Note.InsertNote(noteModel))
@@ -345,10 +357,8 @@ namespace SealManamer.UI
                     doc.FileNameWithOutPath = item.Substring((item.LastIndexOf('\\') + 1));
                     doc.Operator = "删除";
                     doc.OperatorPreview = "查看";
-                    // A path with no '.' makes LastIndexOf return -1 and Substring throw. The
-                    // catch below then ends the whole batch, and files added before it stay in the
-                    // list without the grid being rebound.
-                    doc.Suffix = item.Substring(item.LastIndexOf('.'));
+                    // A name with no extension gets an empty suffix.
+                    doc.Suffix = System.IO.Path.GetExtension(item);
                     // Integer division floors to whole megabytes. 52,953,088 bytes (50.5 MB)
                     // becomes 50, which is not above 50, so it is accepted. Anything from 51 MB up
                     // is refused.
@@ -470,9 +480,8 @@ namespace SealManamer.UI
         {
             // Captured images go to the shared temporary folder, which is created on first use.
             if (!Directory.Exists(LogHelper.tmpSpacePath)) Directory.CreateDirectory(LogHelper.tmpSpacePath);
-            // Names have one-second resolution. Two captures in the same second share a path, so
-            // the second Save overwrites the first and the check below keeps a single entry.
-            String pathString = LogHelper.tmpSpacePath + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".png";
+            // Names have millisecond resolution, so two captures in the same second keep two files.
+            String pathString = LogHelper.tmpSpacePath + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".png";
             System.Drawing.Image img = mainImage;
             img.Save(pathString);
             string date = memo;

@@ -100,7 +100,7 @@ namespace SealManamer.UI
 
                 model.UserName = this.txtCorpName.Text.Trim();
                 //更新用户修改后的密码到本地数据中
-                if (DBServer_Login.Update(model))
+                if (result && DBServer_Login.Update(model))
                 {
                     MessageBox.Show("用户信息修改成功，下次启动生效！", "系统提示", MessageBoxButton.OK, MessageBoxImage.Information);
                 }

@@ -23,13 +23,11 @@ namespace SealManamer.UI
             //临时文件夹
             if (System.IO.Directory.Exists(Helper.LogHelper.tmpPath))
                 System.IO.Directory.Delete(Helper.LogHelper.tmpPath, true);
-            else
-                System.IO.Directory.CreateDirectory(Helper.LogHelper.tmpPath);
+            System.IO.Directory.CreateDirectory(Helper.LogHelper.tmpPath);
             //缓存文件夹
             if (System.IO.Directory.Exists(Helper.LogHelper.tmpSpacePath))
                 System.IO.Directory.Delete(Helper.LogHelper.tmpSpacePath, true);
-            else
-                System.IO.Directory.CreateDirectory(Helper.LogHelper.tmpSpacePath);
+            System.IO.Directory.CreateDirectory(Helper.LogHelper.tmpSpacePath);
 
 
             SqliteData.Model.SealUserModel usermodel = DBServer.DBServer_Login.GetLoginInfo();
@@ -200,6 +198,7 @@ namespace SealManamer.UI
             catch (Exception ex)
             {
                 Helper.LogHelper.Log(ex);
+                MessageBox.Show("单位信息注册失败，请重试！", "系统提示", MessageBoxButton.OK, MessageBoxImage.Information);
                 return;
             }
             tmpUser.UserName = txtCorpName.Text.Trim();
@@ -266,7 +265,7 @@ namespace SealManamer.UI
                         return;
                     }
                     SoftDogModel softDogModel = Helper.SoftdogHelper.GetSoftDogData();
-                    if (softDogModel.CorpName.Equals(txtUserName.Text))
+                    if (softDogModel.CorpName.Equals(txtUserName.Text.Trim()))
                     {
                         if (!sha.GetHashString(sha.GetHashString(pbxPasswordLogin.Password.Trim())).Equals(result.UserPwd))
                         {
