@@ -30,7 +30,7 @@ namespace SealManamer.Helper
             // makes CreateSheet throw.
             foreach (string name in SheetNames)
             {
-                HSSFSheet ws1 = (HSSFSheet)Workbook.CreateSheet(name);
+                Workbook.CreateSheet(name);
             }
         }
 
@@ -67,9 +67,9 @@ namespace SealManamer.Helper
         /// </summary>
         public void Write(int row, int cell, string content)
         {
-            HSSFSheet sheet = (HSSFSheet)Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
+            ISheet sheet = Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
             
-            HSSFRow ph = (HSSFRow)sheet.GetRow(row);
+            IRow ph = sheet.GetRow(row);
             if (ph == null)
             {
                 sheet.CreateRow(row).CreateCell(cell).SetCellValue(content);
@@ -84,9 +84,9 @@ namespace SealManamer.Helper
 
         public void Write(int row, int cell, int height ,string content)
         {
-            HSSFSheet sheet = (HSSFSheet)Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
+            ISheet sheet = Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
 
-            HSSFRow ph = (HSSFRow)sheet.GetRow(row);
+            IRow ph = sheet.GetRow(row);
             if (ph == null)
             {
                 sheet.CreateRow(row).CreateCell(cell).SetCellValue(content);
@@ -108,29 +108,29 @@ namespace SealManamer.Helper
         /// </summary>
         public void Write(int row, int cell, string content,string name)
         {
-            HSSFSheet sheet = (HSSFSheet)Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
-            HSSFRow ph = (HSSFRow)sheet.GetRow(row);
+            ISheet sheet = Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
+            IRow ph = sheet.GetRow(row);
 
-            HSSFCell excel_cel;
+            ICell excel_cel;
             // A new row gets 64pt and an existing row 44pt, so the height depends on whether the
             // row existed before this call.
             if (ph == null)
             {
-                excel_cel = (HSSFCell)sheet.CreateRow(row).CreateCell(cell);
+                excel_cel = sheet.CreateRow(row).CreateCell(cell);
                 excel_cel.SetCellValue(content);
                 sheet.GetRow(row).HeightInPoints = 64.0f;
             }
             else
             {
-                excel_cel = (HSSFCell)sheet.GetRow(row).CreateCell(cell);
+                excel_cel = sheet.GetRow(row).CreateCell(cell);
                 excel_cel.SetCellValue(content);
                 sheet.GetRow(row).HeightInPoints = 44.0f;
             }
             
             
 
-            HSSFCellStyle cellStyle = (HSSFCellStyle)Workbook.CreateCellStyle();
-            HSSFFont font = (HSSFFont)Workbook.CreateFont();
+            ICellStyle cellStyle = Workbook.CreateCellStyle();
+            IFont font = Workbook.CreateFont();
             if (name == "name1")
             {
                 font.FontHeightInPoints = 12;
@@ -223,32 +223,30 @@ namespace SealManamer.Helper
             }
             public void InsertIntoPicture(byte[] image, Point startRowCol, Point endRowCol)
             {
-                HSSFSheet sheet = (HSSFSheet)Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
+                ISheet sheet = Workbook.GetSheetAt(Workbook.ActiveSheetIndex);
                 InsertPicture(sheet, image, startRowCol, endRowCol);
             }
             public void InsertIntoPicture(string sheetname, byte[] image, Point startRowCol, Point endRowCol)
             {
-                HSSFSheet sheet = (HSSFSheet)Workbook.GetSheet(sheetname);
+                ISheet sheet = Workbook.GetSheet(sheetname);
                 InsertPicture(sheet, image, startRowCol, endRowCol);
             }
-            private void InsertPicture(HSSFSheet Sheet, byte[] image, Point startRowCol, Point endRowCol)
+            private void InsertPicture(ISheet Sheet, byte[] image, Point startRowCol, Point endRowCol)
             {
                 // The bytes are registered as JPEG whatever their real format is.
                 int pictureIdx = Workbook.AddPicture(image, NPOI.SS.UserModel.PictureType.JPEG);
 
                 string sheetname = Workbook.GetSheetName(Workbook.GetSheetIndex(Sheet));
-                HSSFPatriarch patriarch = null;
                 if (!patriarchs.Keys.Contains(sheetname))
                 {
-                    patriarch = (HSSFPatriarch)Sheet.CreateDrawingPatriarch();
-                    patriarchs.Add(sheetname, patriarch);
+                    patriarchs.Add(sheetname, (HSSFPatriarch)Sheet.CreateDrawingPatriarch());
                 }
-                patriarch = patriarchs[sheetname];
+                HSSFPatriarch patriarch = patriarchs[sheetname];
                 // X is the column and Y the row. With zero offsets the picture stretches from the
                 // start cell's top-left corner to the end cell's top-left corner.
                 HSSFClientAnchor anchor = new HSSFClientAnchor(0, 0, 0, 0, startRowCol.X, startRowCol.Y, endRowCol.X, endRowCol.Y);
 
-                HSSFPicture pict = (HSSFPicture)patriarch.CreatePicture(anchor, pictureIdx);
+                patriarch.CreatePicture(anchor, pictureIdx);
             }
 
             private void WriteToFile()
