@@ -65,7 +65,7 @@ namespace SealManamer.Helper
         // 不能丢失精度的图片格式集合
         static PixelFormat[] indexedPixelFormats =
         {
-        PixelFormat.Undefined, PixelFormat.Undefined,
+        PixelFormat.Undefined, PixelFormat.DontCare,
         PixelFormat.Format16bppArgb1555, PixelFormat.Format1bppIndexed,
         PixelFormat.Format4bppIndexed, PixelFormat.Format8bppIndexed
         };
@@ -132,7 +132,7 @@ namespace SealManamer.Helper
         /// </summary>
         /// <param name="path">路径</param>
         /// <returns>返回图片</returns>
-        public static Bitmap FormFile(string path)
+        public static Bitmap FromFile(string path)
         {
             if (!File.Exists(path)) throw new FileNotFoundException("文件不存在", path);
             byte[] data = File.ReadAllBytes(path);
@@ -347,14 +347,14 @@ namespace SealManamer.Helper
             byte[] byteArray = null;
             try
             {
-                Stream smarket = bmp.StreamSource;
-                if (smarket != null && smarket.Length > 0)
+                Stream stream = bmp.StreamSource;
+                if (stream != null && stream.Length > 0)
                 {
                     //设置当前位置  
-                    smarket.Position = 0;
-                    using (BinaryReader br = new BinaryReader(smarket, System.Text.Encoding.UTF8, true))
+                    stream.Position = 0;
+                    using (BinaryReader br = new BinaryReader(stream, System.Text.Encoding.UTF8, true))
                     {
-                        byteArray = br.ReadBytes((int)smarket.Length);
+                        byteArray = br.ReadBytes((int)stream.Length);
                     }
                 }
             }
@@ -402,19 +402,14 @@ namespace SealManamer.Helper
         public static Bitmap GetQRCodeImage(string text)
         {
             if (string.IsNullOrWhiteSpace(text)) return null;
-            Bitmap image = null;
-            if (!string.IsNullOrWhiteSpace(text))
+            QRCodeEncoder encoder = new QRCodeEncoder()
             {
-                QRCodeEncoder encoder = new QRCodeEncoder()
-                {
-                    QRCodeEncodeMode = QRCodeEncoder.ENCODE_MODE.BYTE,
-                    QRCodeScale = 18,
-                    QRCodeVersion = 0,
-                    QRCodeErrorCorrect = QRCodeEncoder.ERROR_CORRECTION.M
-                };
-                image = encoder.Encode(text, System.Text.Encoding.UTF8);
-            }
-            return image;
+                QRCodeEncodeMode = QRCodeEncoder.ENCODE_MODE.BYTE,
+                QRCodeScale = 18,
+                QRCodeVersion = 0,
+                QRCodeErrorCorrect = QRCodeEncoder.ERROR_CORRECTION.M
+            };
+            return encoder.Encode(text, System.Text.Encoding.UTF8);
         }
 
         /// <summary>
@@ -427,13 +422,13 @@ namespace SealManamer.Helper
             Bitmap src = GetQRCodeImage(text);
             if (src == null) return null;
             //增加二维码边距
-            int padding1 = 2;
-            int padding2 = 2;
-            Bitmap tb = new Bitmap(src.Width + padding1 * 2, src.Height + padding2 * 2);
+            int paddingX = 2;
+            int paddingY = 2;
+            Bitmap tb = new Bitmap(src.Width + paddingX * 2, src.Height + paddingY * 2);
             using (Graphics g = Graphics.FromImage(tb))
             {
                 g.Clear(System.Drawing.Color.White);
-                g.DrawImage(src, padding1, padding2);
+                g.DrawImage(src, paddingX, paddingY);
             }
             MemoryStream stream = new MemoryStream();
             tb.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
@@ -496,10 +491,10 @@ namespace SealManamer.Helper
         ///  
         /// </summary>  
         /// <param name="bitmap">源</param>  
-        /// <param name="dpiLevel">要压缩的级别</param>  
+        /// <param name="qualityLevel">要压缩的级别</param>  
         /// <returns></returns>  
 
-        public static Bitmap Change_CompressBitmap(Bitmap bitmap, long dpiLevel)
+        public static Bitmap Change_CompressBitmap(Bitmap bitmap, long qualityLevel)
         {
             ImageCodecInfo jpgInfo = null;
             System.Drawing.Imaging.Encoder myEncoder = null;
@@ -512,7 +507,7 @@ namespace SealManamer.Helper
 
                 myEncoder = System.Drawing.Imaging.Encoder.Quality;
                 myEncoderParameters = new EncoderParameters(1);
-                myEncoderParameter = new EncoderParameter(myEncoder, dpiLevel);
+                myEncoderParameter = new EncoderParameter(myEncoder, qualityLevel);
 
                 myEncoderParameters.Param[0] = myEncoderParameter;
 
@@ -530,7 +525,7 @@ namespace SealManamer.Helper
         }
 
 
-        private static byte[] ChangeByte_CompressBitmap(Bitmap bitmap, long dpiLevel)
+        private static byte[] ChangeByte_CompressBitmap(Bitmap bitmap, long qualityLevel)
         {
             ImageCodecInfo jpgInfo = null;
             System.Drawing.Imaging.Encoder myEncoder = null;
@@ -543,7 +538,7 @@ namespace SealManamer.Helper
 
                 myEncoder = System.Drawing.Imaging.Encoder.Quality;
                 myEncoderParameters = new EncoderParameters(1);
-                myEncoderParameter = new EncoderParameter(myEncoder, dpiLevel);
+                myEncoderParameter = new EncoderParameter(myEncoder, qualityLevel);
 
                 myEncoderParameters.Param[0] = myEncoderParameter;
 
@@ -587,11 +582,10 @@ namespace SealManamer.Helper
         ///<returns>System.Drawing.Bitmap</returns>
         public static System.Drawing.Bitmap GetSpecifyResolutionImage(System.Drawing.Bitmap bmp, float bmpDpi, float targetPPI)
         {
-            float targetResolution = targetPPI; //水平分辨率,每英寸点数
-            int newwidth = (int)(((bmp.Width * 1f) / bmpDpi) * targetResolution);
-            int newheight = (int)(((bmp.Height * 1f) / bmpDpi) * targetResolution);
+            int newwidth = (int)(((bmp.Width * 1f) / bmpDpi) * targetPPI);
+            int newheight = (int)(((bmp.Height * 1f) / bmpDpi) * targetPPI);
             Bitmap img = new Bitmap(newwidth, newheight);
-            img.SetResolution(targetResolution, targetResolution);
+            img.SetResolution(targetPPI, targetPPI);
             using (Graphics graphic = Graphics.FromImage(img))
             {
                 graphic.InterpolationMode = InterpolationMode.HighQualityBicubic;
