@@ -16,8 +16,7 @@ namespace SealManamer.DBServer
             try
             {
                 SealDataAccess dataAccess = new SealDataAccess();
-                SealUserModel user = dataAccess.GetUser();
-                return user;
+                return dataAccess.GetUser();
             }
             catch (Exception ex)
             {
@@ -33,10 +32,7 @@ namespace SealManamer.DBServer
                 SealDataAccess dataAccess = new SealDataAccess();
 
                 SealUserModel info = dataAccess.GetUser();
-                if (info.UserPwd == um.UserPwd)
-                    return true;
-                else
-                    return false;
+                return info.UserPwd == um.UserPwd;
             }
             catch (Exception ex)
             {

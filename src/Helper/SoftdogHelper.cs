@@ -44,8 +44,7 @@ namespace SealManamer.Helper
         {
             if (provider != null)
             {
-                SoftDogModel data = provider.GetData();
-                return data;
+                return provider.GetData();
             }
             else
             {
