@@ -190,8 +190,8 @@ namespace SealManamer.UI
                     config.AppSettings.Settings["DBLinkType"].Value = "1";
                     config.AppSettings.Settings["DBIP"].Value = tbxLinKip.Text.Trim();
                     config.AppSettings.Settings["DBUser"].Value = tbxDBUser.Text.Trim();
-                    AESSymmetricProvider ssProvider = new AESSymmetricProvider();
-                    config.AppSettings.Settings["DBPwd"].Value = ssProvider.Encrypt(pbxDBPwd.Password.Trim());
+                    AESSymmetricProvider aesProvider = new AESSymmetricProvider();
+                    config.AppSettings.Settings["DBPwd"].Value = aesProvider.Encrypt(pbxDBPwd.Password.Trim());
                 }
                 else
                 {

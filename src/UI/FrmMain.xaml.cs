@@ -53,7 +53,6 @@ namespace SealManamer.UI
             if (borderContent == null) return;
             if (UCRegist.isChangedFileds)
             {
-                ucquery = null;
                 ucquery = new UCQuery();
                 UCRegist.isChangedFileds = false;
             }

@@ -154,13 +154,13 @@ namespace SealManamer.UI
             // Moves the end to 23:59:59 of the chosen day so that records from that day match. No
             // date picked leaves the end open.
             spm.SignTimeEndDate = dpSealTimeTo.SelectedDate.HasValue ? DateTime.Parse(dpSealTimeTo.SelectedDate.Value.ToString("yyyy-MM-dd 23:59:59")) : (DateTime?)null;
-            SealNotePagingDataModel[] rules = DBServer_Query.GetNoteList(spm);
+            SealNotePagingDataModel[] notes = DBServer_Query.GetNoteList(spm);
             // A page past the end goes back to the last page that has rows; when nothing matches,
             // the grid is emptied.
-            if (rules != null && rules.Length != 0)
+            if (notes != null && notes.Length != 0)
             {
                 listShow.Clear();
-                foreach (var item in rules)
+                foreach (var item in notes)
                 {
                     SealNoteShow show = new SealNoteShow();
                     show.noteId = item.NoteId;
@@ -178,12 +178,12 @@ namespace SealManamer.UI
                 gridAlarm.ItemsSource = null;
                 gridAlarm.ItemsSource = listShow;
             }
-            else if (rules != null && currentPage > 1)
+            else if (notes != null && currentPage > 1)
             {
                 currentPage -= 1;
                 DoChangePage();
             }
-            else if (rules != null)
+            else if (notes != null)
             {
                 listShow.Clear();
                 gridAlarm.ItemsSource = null;
@@ -204,9 +204,7 @@ namespace SealManamer.UI
                 sfd.Filter = "Excel 97-2003 工作簿(*.xls)" + "|*.xls" + "|全部文件(*.*)" + "|*.*";
                 sfd.FilterIndex = 0;
                 sfd.RestoreDirectory = true;
-                string dateName;
-                DateTime now = DateTime.Now;
-                dateName = now.ToString("yyyyMMddHHmmss");
+                string dateName = DateTime.Now.ToString("yyyyMMddHHmmss");
                 sfd.FileName = "印章记录报表_" + dateName;
                 // Built here on the UI thread, because ShowLoading runs on a worker thread and
                 // cannot read the date pickers. Both dates must be set, or .Value throws and the
@@ -246,7 +244,6 @@ namespace SealManamer.UI
             int lastCount = totalCount % exportNum;
             for (int i = 0; i < exportCount; i++)
             {
-                reports = null;
                 p = Path.GetDirectoryName(path) + "\\_" + dateName + "_" + i + ".xls";
                 reports = records.Skip(i * exportNum).Take(exportNum).ToList();
                 isSuccess = ExportTableExcel(p, reports, excelTime) && isSuccess;
@@ -296,7 +293,7 @@ namespace SealManamer.UI
                 Microsoft.Office.Interop.Excel.Worksheet xlsheet;
                 object missing = System.Reflection.Missing.Value;
                 xlapp = new Microsoft.Office.Interop.Excel.Application();
-                xlwbook = xlapp.Workbooks.Open(objPath.ToString(), missing, missing,
+                xlwbook = xlapp.Workbooks.Open(objPath, missing, missing,
                 missing, missing, missing, missing, missing,
                 missing, missing, missing, missing, missing,
                 missing, missing);

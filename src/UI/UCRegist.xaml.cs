@@ -219,30 +219,11 @@ namespace SealManamer.UI
             }
 
             //记录当前选中的类型
-            CodeTempModel ct1 = new CodeTempModel();
-            ct1.CodeKey = "1";
-            ct1.CodeValue = SealContentCbx.Text.Trim();
-            DBServer_Note.InsertCodeTempModel(ct1);
-
-            CodeTempModel ct2 = new CodeTempModel();
-            ct2.CodeKey = "2";
-            ct2.CodeValue = DepartmentCbx.Text.Trim();
-            DBServer_Note.InsertCodeTempModel(ct2);
-
-            CodeTempModel ct3 = new CodeTempModel();
-            ct3.CodeKey = "3";
-            ct3.CodeValue = ApplyerCbx.Text.Trim();
-            DBServer_Note.InsertCodeTempModel(ct3);
-
-            CodeTempModel ct4 = new CodeTempModel();
-            ct4.CodeKey = "4";
-            ct4.CodeValue = ApproverCbx.Text.Trim();
-            DBServer_Note.InsertCodeTempModel(ct4);
-
-            CodeTempModel ct5 = new CodeTempModel();
-            ct5.CodeKey = "5";
-            ct5.CodeValue = OperatorCbx.Text.Trim();
-            DBServer_Note.InsertCodeTempModel(ct5);
+            DBServer_Note.InsertCodeTempModel(new CodeTempModel() { CodeKey = "1", CodeValue = SealContentCbx.Text.Trim() });
+            DBServer_Note.InsertCodeTempModel(new CodeTempModel() { CodeKey = "2", CodeValue = DepartmentCbx.Text.Trim() });
+            DBServer_Note.InsertCodeTempModel(new CodeTempModel() { CodeKey = "3", CodeValue = ApplyerCbx.Text.Trim() });
+            DBServer_Note.InsertCodeTempModel(new CodeTempModel() { CodeKey = "4", CodeValue = ApproverCbx.Text.Trim() });
+            DBServer_Note.InsertCodeTempModel(new CodeTempModel() { CodeKey = "5", CodeValue = OperatorCbx.Text.Trim() });
 
             SealNoteModel noteModel = new SealNoteModel();
             noteModel.NoteId = ObjectId.NewId().ToString();
@@ -371,7 +352,7 @@ namespace SealManamer.UI
                     {
                         // The full path is the identity, so selecting the same file again does not
                         // duplicate it.
-                        if (list.Where(p => p.FileName == item).ToList().Count() <= 0)
+                        if (!list.Any(p => p.FileName == item))
                             list.Add(doc);
                     }
                 }
@@ -482,10 +463,8 @@ namespace SealManamer.UI
             if (!Directory.Exists(LogHelper.tmpSpacePath)) Directory.CreateDirectory(LogHelper.tmpSpacePath);
             // Names have millisecond resolution, so two captures in the same second keep two files.
             String pathString = LogHelper.tmpSpacePath + "/" + System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".png";
-            System.Drawing.Image img = mainImage;
-            img.Save(pathString);
-            string date = memo;
-            if (bmpPath.Where(p => p == pathString).ToList().Count <= 0)
+            mainImage.Save(pathString);
+            if (!bmpPath.Contains(pathString))
                 bmpPath.Add(pathString);
             BindImageList();
         }
@@ -561,7 +540,7 @@ namespace SealManamer.UI
                     }
                     else
                     {
-                        if (bmpPath.Where(p => p == item).ToList().Count() <= 0)
+                        if (!bmpPath.Contains(item))
                             bmpPath.Add(item);
                     }
                 }

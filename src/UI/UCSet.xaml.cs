@@ -76,7 +76,7 @@ namespace SealManamer.UI
                         softDogModel.FixedPassword = "1";
                         softDogModel.CorpId = "1";
                         softDogModel.VariablePassword = "";
-                        if (SoftdogHelper.InitSoftDog() == true)
+                        if (SoftdogHelper.InitSoftDog())
                         {
                             result = SoftdogHelper.RegistSoftDog(softDogModel);
                         }

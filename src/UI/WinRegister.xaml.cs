@@ -23,8 +23,8 @@ namespace SealManamer.UI
         private void Windows_Loaded(object sender, RoutedEventArgs e)
         {
             var url = "https://www.seal-portal.example";
-            var img = ImageHelper.GetQRCodeImage(url);
-            var img11 = ImageHelper.XaToBitmapImage(img);
+            var qrBitmap = ImageHelper.GetQRCodeImage(url);
+            var qrImage = ImageHelper.XaToBitmapImage(qrBitmap);
             if (this.imgQrcode.Source != null)
             {
                 BitmapImage bitmapsource = this.imgQrcode.Source as BitmapImage;
@@ -34,7 +34,7 @@ namespace SealManamer.UI
                     bitmapsource.StreamSource.Dispose();
                 }
             }
-            this.imgQrcode.Source = img11;
+            this.imgQrcode.Source = qrImage;
         }
 
         private void FButtonClose_Click(object sender, RoutedEventArgs e)

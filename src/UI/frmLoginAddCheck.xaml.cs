@@ -10,11 +10,6 @@ namespace SealManamer.UI
 {
     public partial class FrmLoginAddCheck : Window
     {
-        /// <summary>
-        /// The same value as FrmLogin.corpName, which the main window, the settings page and the export read.
-        /// </summary>
-        public static string corpName { get { return FrmLogin.corpName; } set { FrmLogin.corpName = value; } }
-
         #region  构造函数
         public FrmLoginAddCheck()
         {
@@ -175,24 +170,24 @@ namespace SealManamer.UI
                 tmpUser.UserRemark = "0";
             }
 
-            Configuration xx = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             try
             {
                 //配置文件写入
                 if (linkType.IsChecked == true)
                 {
-                    xx.AppSettings.Settings["DBLinkType"].Value = "1";
-                    xx.AppSettings.Settings["DBIP"].Value = tbxLinKip.Text.Trim();
-                    xx.AppSettings.Settings["DBUser"].Value = tbxDBUser.Text.Trim();
-                    Origin.Cryptography.AESSymmetricProvider tmpDesc = new Origin.Cryptography.AESSymmetricProvider();
-                    xx.AppSettings.Settings["DBPwd"].Value = tmpDesc.Encrypt(pbxDBPwd.Password.Trim());
+                    config.AppSettings.Settings["DBLinkType"].Value = "1";
+                    config.AppSettings.Settings["DBIP"].Value = tbxLinKip.Text.Trim();
+                    config.AppSettings.Settings["DBUser"].Value = tbxDBUser.Text.Trim();
+                    Origin.Cryptography.AESSymmetricProvider aesProvider = new Origin.Cryptography.AESSymmetricProvider();
+                    config.AppSettings.Settings["DBPwd"].Value = aesProvider.Encrypt(pbxDBPwd.Password.Trim());
                 }
                 else
                 {
-                    xx.AppSettings.Settings["DBLinkType"].Value = "0";
+                    config.AppSettings.Settings["DBLinkType"].Value = "0";
                 }
                 //保存配置
-                xx.Save();
+                config.Save();
                 ConfigurationManager.RefreshSection("appSettings");
             }
             catch (Exception ex)
@@ -272,7 +267,7 @@ namespace SealManamer.UI
                             MessageBox.Show("密码错误！", "系统提示", MessageBoxButton.OK, MessageBoxImage.Warning);
                             return;
                         }
-                        corpName = txtUserName.Text.Trim();
+                        FrmLogin.corpName = txtUserName.Text.Trim();
                         FrmMain frmMain = new FrmMain();
                         this.Close();
 
@@ -303,7 +298,7 @@ namespace SealManamer.UI
 
                 if ((pwd.Equals(result.UserPwd)) && (txtUserName.Text.Trim().Equals(result.UserName)))
                 {
-                    corpName = txtUserName.Text.Trim();
+                    FrmLogin.corpName = txtUserName.Text.Trim();
                     FrmMain frmMain = new FrmMain();
                     this.Close();
 
