@@ -22,7 +22,7 @@ namespace SealManamer.UI
     /// </summary>
     public partial class UCQuery : UserControl
     {
-        private delegate void UploadDelegate(bool isSuccess);
+        private delegate void ExportFinishedDelegate(bool isSuccess);
         public UCQuery()
         {
             InitializeComponent();
@@ -213,7 +213,7 @@ namespace SealManamer.UI
                 if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     waitRing.Visibility = System.Windows.Visibility.Visible;
-                    // Returns at once. The wait ring stays visible until Upload hides it.
+                    // Returns at once. The wait ring stays visible until ExportFinished hides it.
                     ShowLoadingAsyn.BeginInvoke(sfd.FileName, dateName, null, null);
                     
                 }
@@ -264,9 +264,9 @@ namespace SealManamer.UI
             }
             // Returns to the UI thread, because waitRing and the message box belong to the
             // dispatcher thread.
-            this.Dispatcher.Invoke(new UploadDelegate(Upload), isSuccess);
+            this.Dispatcher.Invoke(new ExportFinishedDelegate(ExportFinished), isSuccess);
         }
-        private void Upload(bool isSuccess)
+        private void ExportFinished(bool isSuccess)
         {
             try
             {
